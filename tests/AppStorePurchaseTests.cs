@@ -1,0 +1,26 @@
+using Xunit;
+
+public class AppStorePurchaseTests
+{
+	private static readonly bool enabledBeforeInstall;
+
+	// The installed plugin stays for the whole run, so the steps before Install run first, once.
+	static AppStorePurchaseTests()
+	{
+		enabledBeforeInstall = AppStorePurchase.IsEnable();
+		AppStorePurchase.ConsumableIDs = "gem,coin";
+		AppStorePurchase.NonconsumableIDs = "noads";
+		AppStorePurchase.Install("Store", "OnPurchase");
+	}
+
+	[Fact]
+	public void InstallEnablesBillingAndBuyingAnswersUnpaidUntilPaid()
+	{
+		Assert.False(enabledBeforeInstall);
+		Assert.Equal(new[] { "Store", "OnPurchase", "YOUR_GOOGLE_PLAY_LICENSE_PUBLIC_KEY", "gem,coin", "noads" }, BillingPlugin.Received);
+		Assert.True(AppStorePurchase.IsEnable());
+		Assert.False(AppStorePurchase.StartTransaction("gem"));
+		BillingPlugin.Paid = true;
+		Assert.True(AppStorePurchase.StartTransaction("gem"));
+	}
+}
