@@ -7,3 +7,4 @@ Console.WriteLine("IsEnable before Install: " + AppStorePurchase.IsEnable());
 AppStorePurchase.Install("Store", "OnPurchase");
 Console.WriteLine("IsEnable after Install: " + AppStorePurchase.IsEnable());
 Console.WriteLine("StartTransaction(" + args[2] + "): " + AppStorePurchase.StartTransaction(args[2]));
+AppStorePurchase.Restore();

@@ -148,7 +148,9 @@ public class AppStorePurchase
 	
 	private static void RestorePlatform()
 	{
-		
+		if(pluginInstance == null)
+		{ return; }
+		pluginInstance.CallStatic(NMRestore, new object[0]);
 	}
 	
 	private static string PurchaseStatePlatform()

@@ -5,6 +5,7 @@ public static class BillingPlugin
 {
 	public static string[] Received;
 	public static bool Paid;
+	public static bool Restored;
 
 	public static bool Install(string recieveObjName, string callbackName, string publicKey, string consumableIds, string nonconsumableIds)
 	{
@@ -23,5 +24,11 @@ public static class BillingPlugin
 	{
 		Console.WriteLine("BillingPlugin.BuyItem: " + itemId + ", " + requestCode + (Paid ? ": paid" : ": unpaid"));
 		return Paid;
+	}
+
+	public static void Restore()
+	{
+		Restored = true;
+		Console.WriteLine("BillingPlugin.Restore: ran, nothing was bought");
 	}
 }

@@ -34,6 +34,11 @@ namespace UnityEngine
 		{
 			return (T)type.GetMethod(method).Invoke(null, args);
 		}
+
+		public void CallStatic(string method, params object[] args)
+		{
+			CallStatic<object>(method, args);
+		}
 	}
 
 	// Posts at once.
