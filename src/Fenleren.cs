@@ -294,6 +294,7 @@ public class PurchaseInfo
 		{
 			try{
 				productID = (string)rec["product_id"];
+				purchaseDate = (string)rec["purchase_date"];
 			}
 			catch(NullReferenceException){
 				Debug.Log("product_id is null");

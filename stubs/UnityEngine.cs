@@ -41,7 +41,7 @@ namespace UnityEngine
 		}
 	}
 
-	// Posts at once.
+	// Posts at once; the setting UNITY_WWW_HOST sends each request to that host, the original host first in the path.
 	public class WWW
 	{
 		private static readonly HttpClient client = new HttpClient();
@@ -50,6 +50,12 @@ namespace UnityEngine
 
 		public WWW(string url, byte[] postData)
 		{
+			string host = Environment.GetEnvironmentVariable("UNITY_WWW_HOST");
+			if (!string.IsNullOrEmpty(host))
+			{
+				Uri uri = new Uri(url);
+				url = host.TrimEnd('/') + "/" + uri.Host + uri.PathAndQuery;
+			}
 			try
 			{
 				HttpResponseMessage response = client.Send(new HttpRequestMessage(HttpMethod.Post, url) { Content = new ByteArrayContent(postData) });
