@@ -37,7 +37,7 @@ public class VerifyReceiptService
 				string receipt = Encoding.ASCII.GetString(Convert.FromBase64String(data));
 				if (receipt != string.Empty)
 				{
-					answer = receipts.ContainsKey(path + "/" + receipt) ? "{\"status\":0,\"receipt\":" + receipts[path + "/" + receipt] + "}"
+					answer = receipts.TryGetValue(path + "/" + receipt, out string known) ? "{\"status\":0,\"receipt\":" + known + "}"
 						: path == "buy" && receipts.ContainsKey("sandbox/" + receipt) ? "{\"status\":21007}" : "{\"status\":21003}";
 				}
 			}
